@@ -366,6 +366,15 @@ internal static partial class MaleTunnelHooks
     }
 
     /// <summary>
+    /// Starts every lizard with an empty cosmetics list, as its twin in TunnelHooks does.
+    /// </summary>
+    private static void Lizard_ctor(On.Lizard.orig_ctor orig, Lizard self, AbstractCreature abstractCreature, World world)
+    {
+        orig(self, abstractCreature, world);
+        cosmetics = [];
+    }
+
+    /// <summary>
     /// Compares only the template type, so the template has to be set before any hook calls this.
     /// </summary>
     public static bool IsMaleTunnelLizard(this Lizard self) => self.Template.type == CreatureTemplateType.MaleTunnelLizard;
