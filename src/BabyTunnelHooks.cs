@@ -376,7 +376,7 @@ internal static class BabyTunnelHooks
         {
             ILCursor c = new(il);
             int loc = -1;
-            if (c.TryGotoNext(
+            if (c.TryGotoNext(MoveType.After,
                 x => x.MatchLdcI4(1),
                 x => x.MatchStloc(out loc)
             ) && loc != -1)

@@ -323,7 +323,7 @@ internal static partial class MaleTunnelHooks
             var loc = -1;
             // The first local set to true is forced to false for this lizard and left unchanged
             // for every other lizard.
-            if (c.TryGotoNext(
+            if (c.TryGotoNext(MoveType.After,
                     x => x.MatchLdcI4(1),
                     x => x.MatchStloc(out loc)
                 )

@@ -361,7 +361,7 @@ internal static class TunnelHooks
             // Holds the local that receives the first constant true, which the following code
             // treats as a flag.
             var myLoc = -1;
-            if (c.TryGotoNext(MoveType.Before,
+            if (c.TryGotoNext(MoveType.After,
                 x => x.MatchLdcI4(1),
                 x => x.MatchStloc(out myLoc))
                 && myLoc != -1)
