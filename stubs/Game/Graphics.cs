@@ -64,22 +64,12 @@ public class LizardGraphics : GraphicsModule
 
 public class LizardLimb
 {
-    public GraphicsModule owner = null!;
-    public BodyChunk connectionChunk = null!;
-    public LizardLimb? otherLimbInPair;
-
+    // A limb's own workings (its reach and grip) are not stood in for.
     public LizardLimb(GraphicsModule owner, BodyChunk connectionChunk, int num, float rad, float sfFric, float aFric,
         float huntSpeed, float quickness, LizardLimb? otherLimbInPair) =>
-        On.LizardLimb.ctorHooks.Chain<On.LizardLimb.orig_ctor>((s, o, c, n, r, sf, a, h, q, p) => s.orig_ctor(o, c, p),
+        On.LizardLimb.ctorHooks.Chain<On.LizardLimb.orig_ctor>((s, o, c, n, r, sf, a, h, q, p) => { },
             (hook, o) => (s, ow, c, n, r, sf, a, h, q, p) => hook(o, s, ow, c, n, r, sf, a, h, q, p))(
             this, owner, connectionChunk, num, rad, sfFric, aFric, huntSpeed, quickness, otherLimbInPair);
-
-    void orig_ctor(GraphicsModule owner, BodyChunk connectionChunk, LizardLimb? otherLimbInPair)
-    {
-        this.owner = owner;
-        this.connectionChunk = connectionChunk;
-        this.otherLimbInPair = otherLimbInPair;
-    }
 }
 
 namespace LizardCosmetics
