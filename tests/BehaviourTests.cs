@@ -63,13 +63,9 @@ public sealed partial class ModTests
     [Fact]
     public void MaleTunnelLizardCallsLikeAnEelStaysOutOfTheWaterAndLogsItsTail()
     {
-        var console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
         var room = Game.Room(true, Voices("Eel")[3..]);
-        var male = Game.Place(room, CreatureTemplateType.MaleTunnelLizard);
-        Console.SetOut(console);
-        Assert.Contains("[Debug  :Tunnel Lizards] Count 25", log.ToString());
+        Lizard male = null!;
+        Assert.Contains("[Debug  :Tunnel Lizards] Count 25", Game.Logged(() => male = Game.Place(room, CreatureTemplateType.MaleTunnelLizard)));
         Assert.Contains(Voice(male).value, Voices("Eel")[3..]);
         Assert.Equal(0.9f, overseer.HowInterestingIsCreature(male.abstractCreature));
 

@@ -16,16 +16,28 @@ public sealed class Game
     public readonly TunnelPlugin plugin = new();
     public readonly string log;
 
-    public Game()
+    public Game() => log = Logged(() =>
+    {
+        TheFriend.CreatureTemplateType.RegisterValues();
+        plugin.OnEnable();
+        StaticWorld.InitStaticWorld();
+    });
+
+    /// <summary>What the mod logs (to the console) while the action runs.</summary>
+    public static string Logged(Action action)
     {
         var console = Console.Out;
         var writer = new StringWriter();
         Console.SetOut(writer);
-        TheFriend.CreatureTemplateType.RegisterValues();
-        plugin.OnEnable();
-        StaticWorld.InitStaticWorld();
-        Console.SetOut(console);
-        log = writer.ToString();
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return writer.ToString();
     }
 
     /// <summary>A room of a new game in which the given sounds loaded.</summary>
