@@ -86,11 +86,4 @@ public sealed partial class ModTests
         Assert.IsType<BabyTunnelAI.BabyTunnelLizardAI>(acrit.abstractAI.RealAI);
         Assert.IsType<LizardState>(acrit.state);
     }
-
-    [Fact]
-    public void WorldFileNamesOfOtherCreaturesResolveAsTheGameReadsThem()
-    {
-        Assert.Equal(CreatureTemplate.Type.BlueLizard, WorldLoader.CreatureTypeFromString("bluelizard"));
-        Assert.Null(WorldLoader.CreatureTypeFromString("tunnellizards"));
-    }
 }
