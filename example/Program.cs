@@ -39,7 +39,7 @@ foreach (var acrit in lizards)
     Console.WriteLine($"  realized as {lizard.GetType().Name} with {lizard.AI.GetType().Name} and {acrit.state.GetType().Name}");
     Console.WriteLine($"  voice {new LizardVoice(lizard).GetMyVoiceTrigger()}, overseer interest {overseer.HowInterestingIsCreature(acrit)}, slugcats fear it: {StaticWorld.GetCreatureTemplate(CreatureTemplate.Type.Slugcat).relationships[template.type]}");
     Console.WriteLine($"  in water: swimming {lizard.swimming}, diving {lizard.diving}, lungs {lizard.lungs:0.00}, excitement {lizard.AI.excitement:0.00}, health {lizard.LizardState.health:0.000}");
-    Console.WriteLine($"  looks: branches [{string.Join(" ", graphics.branches)}], glow {graphics.glow}, shine {graphics.shine}, rerolls {graphics.cosmetics.rerolls}, sprite mask {graphics.spriteMaskActive}, tint {graphics.tintCounter}");
+    Console.WriteLine($"  looks: branches [{string.Join(" ", graphics.branches)}], shine {graphics.shine}, rerolls {graphics.cosmetics.rerolls}, sprite mask {graphics.spriteMaskActive}, tint {graphics.tintCounter}");
 }
 
 var babyLizard = (Lizard)lizards[2].realizedCreature;

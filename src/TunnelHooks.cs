@@ -324,12 +324,12 @@ internal static class TunnelHooks
             }
 
             // This third patch jumps tunnel lizards past the next branch that matches, to the
-            // instruction right after its ldarg.0.
+            // code that its check guards.
             var criticalSection = il.DefineLabel();
 
             var c2 = c;
 
-            if (c2.TryGotoNext(MoveType.AfterLabel,
+            if (c2.TryGotoNext(MoveType.After,
                     x => x.MatchLdarg(0),
                     _ => true,
                     _ => true,

@@ -43,9 +43,9 @@ public sealed partial class ModTests
         var blue = (LizardGraphics)Game.Place(room, CreatureTemplate.Type.BlueLizard).graphicsModule!;
         Assert.Equal((0, true), (blue.cosmetics.rerolls, blue.spriteMaskActive));
         Game.Run(room, 3);
-        // It takes the red lizard's branch and the salamander's, and skips the glow.
-        Assert.Equal((3, 0, 0f), (graphics.branches[0], graphics.branches[1], graphics.glow));
-        Assert.Equal((0, 3, 0.5f), (blue.branches[0], blue.branches[1], blue.glow));
+        // It takes the red lizard's branch, the salamander's and the blue lizard's guarded one.
+        Assert.Equal([3, 0, 0, 0, 3, 0, 3, 0], graphics.branches);
+        Assert.Equal((0, 3), (blue.branches[0], blue.branches[1]));
 
         ModManager.MMF = true;
         try

@@ -25,7 +25,7 @@ public class LizardGraphics : GraphicsModule
     public LizardLimb[] limbs = new LizardLimb[4];
     /// <summary>How often each look was drawn: 0-5 by Update, 6-7 by UpdateTailSegment.</summary>
     public int[] branches = new int[8];
-    public float blink = 1f, breath = 0.5f, glow, shine;
+    public float blink = 1f, breath = 0.5f, shine;
 
     public LizardGraphics(Lizard ow) : base(ow) =>
         On.LizardGraphics.ctorHooks.Chain<On.LizardGraphics.orig_ctor>((s, o) => s.orig_ctor(o), (h, o) => (s, w) => h(o, s, w))(this, ow);
@@ -46,7 +46,6 @@ public class LizardGraphics : GraphicsModule
         if (!(lizard.Template.type == CreatureTemplate.Type.Salamander)) branches[1]++;
         if (LizardBreeds.IsBlue(owner as Creature) || lizard.dead) branches[2]++;
         if (LizardBreeds.IsBlue(owner as Creature) || lizard.dead) branches[3]++;
-        glow = blink * breath;
         if (lizard.Template.type == CreatureTemplate.Type.BlueLizard) branches[4]++;
         shine = breath * blink;
         if (LizardBreeds.IsBlue((object)lizard as Creature)) branches[5]++;
