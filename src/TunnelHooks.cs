@@ -327,9 +327,7 @@ internal static class TunnelHooks
             // code that its check guards.
             var criticalSection = il.DefineLabel();
 
-            var c2 = c;
-
-            if (c2.TryGotoNext(MoveType.After,
+            if (c.TryGotoNext(MoveType.After,
                     x => x.MatchLdarg(0),
                     _ => true,
                     _ => true,
@@ -380,8 +378,7 @@ internal static class TunnelHooks
             }
             
             ILLabel? label = null;
-            var c2 = c;
-            if (c2.TryGotoNext(
+            if (c.TryGotoNext(
                 x => x.MatchLdarg(0),
                 _ => true,
                 _ => true,
