@@ -122,10 +122,7 @@ internal static class BabyTunnelHooks
         // and then overrides its stats.
         On.LizardBreeds.BreedTemplate_Type_CreatureTemplate_CreatureTemplate_CreatureTemplate_CreatureTemplate += (orig, type, lizardAncestor, pinkTemplate, blueTemplate, greenTemplate) =>
         {
-            bool flag = type == CreatureTemplateType.BabyTunnelLizard;
-            bool flag2 = flag;
-            CreatureTemplate result;
-            if (flag2)
+            if (type == CreatureTemplateType.BabyTunnelLizard)
             {
                 CreatureTemplate creatureTemplate = orig(CreatureTemplate.Type.Salamander, lizardAncestor, pinkTemplate, blueTemplate, greenTemplate);
                 LizardBreedParams lizardBreedParams = creatureTemplate.breedParameters as LizardBreedParams;
@@ -242,13 +239,9 @@ internal static class BabyTunnelHooks
                 creatureTemplate.canSwim = true;
                 lizardBreedParams.tongue = false;
                 creatureTemplate.jumpAction = "Lunge";
-                result = creatureTemplate;
+                return creatureTemplate;
             }
-            else
-            {
-                result = orig(type, lizardAncestor, pinkTemplate, blueTemplate, greenTemplate);
-            }
-            return result;
+            return orig(type, lizardAncestor, pinkTemplate, blueTemplate, greenTemplate);
         };
         On.LizardAI.DoIWantToBiteThisCreature += (orig, self, othercrit) =>
         {
@@ -334,19 +327,16 @@ internal static class BabyTunnelHooks
                 }
             }
             ILLabel label3 = il.DefineLabel();
-            ILCursor c2 = c;
-            MoveType beforeLabels = MoveType.AfterLabel;
 
-            ILLabel label21 = null;
             // Part 3 looks for a later check on the lizard field, searching from where the loop
             // left off.
-            if (c2.TryGotoNext(
-                beforeLabels,
+            if (c.TryGotoNext(
+                MoveType.AfterLabel,
                 x => x.MatchLdarg(0),
             x => x.MatchLdfld<LizardGraphics>("lizard"),
             x => x.MatchIsinst(out _),
             x => x.MatchCall(out _),
-            x => x.MatchBrfalse(out label21)
+            x => x.MatchBrfalse(out _)
             ) && label3 != null)
             {
                 // The label marks the start of that check, which becomes the target of the jump
@@ -432,8 +422,7 @@ internal static class BabyTunnelHooks
         };
         On.Creature.Grab += (orig, self, obj, graspUsed, chunkGrabbed, shareability, dominance, overrideEquallyDominant, pacifying) =>
         {
-            bool flag = self is Player && obj is Lizard lizard && lizard.Template.type == CreatureTemplateType.BabyTunnelLizard;
-            if (flag)
+            if (self is Player && obj is Lizard lizard && lizard.Template.type == CreatureTemplateType.BabyTunnelLizard)
             {
                 // When a player grabs it, the grasp cannot be shared and does not pacify the
                 // lizard.
