@@ -77,13 +77,13 @@ internal static class BabyTunnelHooks
         };
         On.LizardVoice.GetMyVoiceTrigger += (orig, self) =>
         {
-            SoundID ret = orig(self);
+            SoundID result = orig(self);
             Lizard lizard = self.lizard;
             if (lizard != null && lizard.Template.type == CreatureTemplateType.BabyTunnelLizard)
             {
                 // Borrows the BlueLizard voice lines. Only names that exist as SoundID entries and
                 // whose trigger loaded are candidates.
-                string[] array = new string[]
+                string[] letters = new string[]
                 {
                 "A",
                 "B",
@@ -91,32 +91,32 @@ internal static class BabyTunnelHooks
                 "D",
                 "E"
                 };
-                List<SoundID> list = new();
-                for (int i = 0; i < array.Length; i++)
+                List<SoundID> blueLizardSounds = new();
+                for (int i = 0; i < letters.Length; i++)
                 {
                     SoundID soundID = SoundID.None;
-                    string value = "Lizard_Voice_Blue_" + array[i];
-                    if (ExtEnum<SoundID>.values.entries.Contains(value))
+                    string soundName = "Lizard_Voice_Blue_" + letters[i];
+                    if (ExtEnum<SoundID>.values.entries.Contains(soundName))
                     {
-                        soundID = new(value);
+                        soundID = new(soundName);
                     }
                     if (soundID != SoundID.None && soundID.Index != -1 && lizard.abstractCreature.world.game.soundLoader.workingTriggers[soundID.Index])
                     {
-                        list.Add(soundID);
+                        blueLizardSounds.Add(soundID);
                     }
                 }
                 // With no usable sound the lizard stays silent instead of falling back to the
                 // result from orig.
-                if (list.Count == 0)
+                if (blueLizardSounds.Count == 0)
                 {
-                    ret = SoundID.None;
+                    result = SoundID.None;
                 }
                 else
                 {
-                    ret = list[UnityEngine.Random.Range(0, list.Count)];
+                    result = blueLizardSounds[UnityEngine.Random.Range(0, blueLizardSounds.Count)];
                 }
             }
-            return ret;
+            return result;
         };
         // Builds this breed from the Salamander template, because orig only knows vanilla types,
         // and then overrides its stats.
@@ -326,7 +326,7 @@ internal static class BabyTunnelHooks
                     TunnelPlugin.logger.LogError($"Couldn't ILHook LizardGraphics.Update! (part {i})");
                 }
             }
-            ILLabel label3 = il.DefineLabel();
+            ILLabel skip = il.DefineLabel();
 
             // Part 3 looks for a later check on the lizard field, searching from where the loop
             // left off.
@@ -337,11 +337,11 @@ internal static class BabyTunnelHooks
             x => x.MatchIsinst(out _),
             x => x.MatchCall(out _),
             x => x.MatchBrfalse(out _)
-            ) && label3 != null)
+            ) && skip != null)
             {
                 // The label marks the start of that check, which becomes the target of the jump
                 // inserted below.
-                label3.Target = c.Next;
+                skip.Target = c.Next;
                 // Steps back before the matched check, so the new test runs ahead of the code that
                 // leads into it.
                 c.Index -= 6;
@@ -349,7 +349,7 @@ internal static class BabyTunnelHooks
                 {
                     return self.lizard?.IsBabyTunnelLizard() == true;
                 });
-                c.Emit(OpCodes.Brtrue, label3);
+                c.Emit(OpCodes.Brtrue, skip);
                 // Pushes self again after the branch so the original instructions on the false
                 // path still find it on the stack.
                 c.Emit(OpCodes.Ldarg_0);
