@@ -371,15 +371,15 @@ internal static class BabyTunnelHooks
                 x => x.MatchStloc(out loc)
             ) && loc != -1)
             {
-                VariableDefinition variableDefinition = il.Body.Variables[loc];
+                VariableDefinition flagVar = il.Body.Variables[loc];
                 c.Emit(OpCodes.Ldarg_0);
-                c.Emit(OpCodes.Ldloc, variableDefinition);
+                c.Emit(OpCodes.Ldloc, flagVar);
                 c.EmitDelegate((Lizard self, bool flag) =>
                 {
                     // The non-short-circuit & still combines the two booleans correctly here.
                     return !IsBabyTunnelLizard(self) & flag;
                 });
-                c.Emit(OpCodes.Stloc, variableDefinition);
+                c.Emit(OpCodes.Stloc, flagVar);
             }
             else
             {

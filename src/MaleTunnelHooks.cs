@@ -329,11 +329,11 @@ internal static partial class MaleTunnelHooks
                 )
                 && loc != -1)
             {
-                var tempVar = il.Body.Variables[loc];
+                var flagVar = il.Body.Variables[loc];
                 c.Emit(OpCodes.Ldarg_0);
-                c.Emit(OpCodes.Ldloc, tempVar);
+                c.Emit(OpCodes.Ldloc, flagVar);
                 c.EmitDelegate<Func<Lizard, bool, bool>>((self, flag) => !self.IsMaleTunnelLizard() && flag);
-                c.Emit(OpCodes.Stloc, tempVar);
+                c.Emit(OpCodes.Stloc, flagVar);
             }
             else TunnelPlugin.logger.LogError("Couldn't ILHook Lizard.SwimBehavior! (part 1)");
 

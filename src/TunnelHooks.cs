@@ -358,19 +358,19 @@ internal static class TunnelHooks
             
             // Holds the local that receives the first constant true, which the following code
             // treats as a flag.
-            var myLoc = -1;
+            var loc = -1;
             if (c.TryGotoNext(MoveType.After,
                 x => x.MatchLdcI4(1),
-                x => x.MatchStloc(out myLoc))
-                && myLoc != -1)
+                x => x.MatchStloc(out loc))
+                && loc != -1)
             {
-                var myVar = il.Body.Variables[myLoc];
+                var flagVar = il.Body.Variables[loc];
                 c.Emit(OpCodes.Ldarg_0);
-                c.Emit(OpCodes.Ldloc, myVar);
+                c.Emit(OpCodes.Ldloc, flagVar);
                 // After the store, the flag is recomputed: tunnel lizards always get false, and
                 // every other lizard keeps its original value.
                 c.EmitDelegate<Func<Lizard, bool, bool>>((self, flag) => !self.IsTunnelLizard() & flag);
-                c.Emit(OpCodes.Stloc, myVar);
+                c.Emit(OpCodes.Stloc, flagVar);
             }
             else
             {
