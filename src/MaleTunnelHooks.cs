@@ -71,13 +71,13 @@ internal static partial class MaleTunnelHooks
                 for (int i = 0; i < letters.Length; i++)
                 {
                     var id = SoundID.None;
-                    var str = $"Lizard_Voice_Eel_{letters[i]}";
+                    var soundName = $"Lizard_Voice_Eel_{letters[i]}";
                     // Checks that the name is registered before constructing the ID, because `new
                     // SoundID(name, false)` does not register a missing entry and would give Index
                     // -1.
-                    if (ExtEnum<SoundID>.values.entries.Contains(str))
+                    if (ExtEnum<SoundID>.values.entries.Contains(soundName))
                     {
-                        id = new SoundID(str, false);
+                        id = new SoundID(soundName, false);
                     }
                     // `workingTriggers` is indexed by the sound ID, so the Index -1 guard must run
                     // before the array lookup.
